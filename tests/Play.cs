@@ -1,0 +1,33 @@
+using System.Linq;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the start's scenes in a fresh world, as the start program does, and reads what they drew.
+/// </summary>
+static class Play
+{
+	public static void Start(string scene = "Main", bool advanced = false, string name = "Player")
+	{
+		Host.Reset();
+		Scenes.Start(scene, advanced, name);
+		Host.Step();
+	}
+
+	public static bool Shows(string text) { return Host.Drawn.Any(line => line.Contains(text)); }
+
+	public static T Find<T>(string name) where T : Component { return Scenes.Get<T>(GameObject.Find(name)); }
+
+	// Starts a level on a server and spawns the local player's model with a key, as a player does.
+	public static PlayerAttributes Spawned(string level = "Arena Park")
+	{
+		Start(level);
+		Host.Run(2);
+		Host.Press(KeyCode.Space);
+		Host.Step(20);
+		return Find<PlayerAttributes>("Player");
+	}
+}
