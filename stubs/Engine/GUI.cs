@@ -59,6 +59,7 @@ namespace UnityEngine
 		public static int depth;
 		internal static List<string> drawn = new List<string>(), lastFrame = new List<string>();
 		internal static string pendingClick;
+		internal static int pendingIndex, seen;
 		internal static Dictionary<int, string> pendingText = new Dictionary<int, string>();
 		static int fieldCount;
 
@@ -68,7 +69,7 @@ namespace UnityEngine
 			foreach (var e in Input.TakeEvents())
 			{
 				drawn = new List<string>();
-				fieldCount = 0;
+				fieldCount = seen = 0;
 				foreach (var g in World.Live())
 					foreach (var c in g.components)
 					{
@@ -92,7 +93,7 @@ namespace UnityEngine
 		internal static string Name(Object o) { return o ? o.name : "(none)"; }
 		internal static bool Clicked(string caption)
 		{
-			if (pendingClick == null || pendingClick != caption.Trim()) return false;
+			if (pendingClick == null || pendingClick != caption.Trim() || seen++ != pendingIndex) return false;
 			pendingClick = null;
 			return true;
 		}

@@ -54,9 +54,13 @@ namespace StandIn
 		public static void Mouse(float x, float y) { Input.MoveMouse(x, y); }
 		public static void Scroll(float amount) { Input.nextScroll = amount; }
 
-		// The button, toggle or grid cell with this caption (or texture name) answers clicked in the next frame.
+		// The button, toggle or grid cell with this caption (or texture name) answers clicked in the next frame;
+		// "caption#2" is the second one drawn with that caption.
 		public static bool Click(string caption)
 		{
+			int mark = caption.LastIndexOf('#'), n = 1;
+			if (mark > 0 && int.TryParse(caption.Substring(mark + 1), out n)) caption = caption.Substring(0, mark); else n = 1;
+			GUI.pendingIndex = n - 1;
 			GUI.pendingClick = caption;
 			Step();
 			return GUI.pendingClick == null;

@@ -105,6 +105,7 @@ namespace UnityEngine
 			var u = new Vector3(q.x, q.y, q.z);
 			return v + 2 * q.w * Vector3.Cross(u, v) + 2 * Vector3.Cross(u, Vector3.Cross(u, v));
 		}
+		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
 		public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 		static Quaternion Axis(Vector3 axis, float degrees) { var h = degrees * Mathf.Deg2Rad / 2; axis = axis.normalized * Mathf.Sin(h); return new Quaternion(axis.x, axis.y, axis.z, Mathf.Cos(h)); }
 		public static Quaternion AngleAxis(float angle, Vector3 axis) { return Axis(axis, angle); }
