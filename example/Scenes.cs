@@ -49,6 +49,10 @@ public static class Scenes
 		Host.Scene("Arena Park", ArenaPark);
 		Host.Scene("ExitSplash", () => Menu("ExitSplash"));
 		Host.Build(() => Kept(playerName));
+		var achievements = Get<AchievementController>(GameObject.Find("Game"));
+		achievements.InitializeAchievement("Welcome", "Started the game", 10, null);
+		achievements.InitializeAchievement("Mover", "Moved a block with your mind", 20, null);
+		achievements.InitializeAchievement("Zen", "Lifted a block by meditation", 30, null);
 		int level = Array.IndexOf(Levels, scene);
 		if (level >= 0) Get<QuickSceneLoader>(Make("Quick Scene Loader", typeof(QuickSceneLoader))).level = level == 0 ? global::Levels.TheTrainingGrounds : global::Levels.ArenaPark;
 		else Application.LoadLevel(scene);

@@ -45,6 +45,18 @@ public class AchievementController : MonoBehaviour
 		}
 	}
 
+	public virtual void CompleteAchievement ( object achievementName)
+	{
+		Hash entry = achievements[achievementName] as Hash;
+		if (entry != null && !(bool) entry["completed"])
+		{
+			entry["completed"] = true;
+			completedAchievements.Add(achievementName, entry["description"]);
+			score += Convert.ToInt32(entry["score"]);
+			achievementGUI.CreateAchievementNotification(achievementName, entry["description"]);
+		}
+	}
+
 	public virtual int GetScore ()
 	{
 		return score;

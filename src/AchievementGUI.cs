@@ -119,7 +119,7 @@ public class AchievementGUI : MonoBehaviour
 	}
 	
 	/* Grabs the information from the achievement controller and displays it in the Achievement Notice */
-	void  CreateAchievementNotification (object achievementName, object description){
+	public void  CreateAchievementNotification (object achievementName, object description){
 		/* Create the text for the notification */
 		achievementString = achievementString + achievementName + " - " + description + "\n";
 		
