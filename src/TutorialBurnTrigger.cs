@@ -25,6 +25,10 @@ public class TutorialBurnTrigger : MonoBehaviour {
 	
 	}
 	
+	public virtual void TriggerBurn (int burn) {
+		if (!enabled) StartCoroutine(OnExploded());
+	}
+	
 	/// <summary>
 	/// Broadcasts the achievement, fades out every listed object, shows the message for 2 s, fades
 	/// it over 0.5 s, then removes this trigger.
