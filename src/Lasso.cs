@@ -16,6 +16,8 @@ public class Lasso : MonoBehaviour
 	public void LateUpdate ()
 	{
 		if (!source || !target) return;
+		// The forearm points at the target, then the tether leaves the hand.
+		if (model) model.rotation = Quaternion.LookRotation(target.position - model.position);
 		Vector3 start = source.position;
 		Vector3 end = target.position;
 		// Spans the ends: placed midway, facing the target, stretched to the distance.
@@ -30,7 +32,5 @@ public class Lasso : MonoBehaviour
 			color.a = intensity;
 			renderer.material.color = color;
 		}
-		// The forearm points at the target.
-		if (model) model.rotation = Quaternion.LookRotation(end - model.position);
 	}
 }

@@ -60,7 +60,7 @@ public class PlayerStateController : MonoBehaviour
 
 		networkView.RPC ("PlayerDiedRPC", RPCMode.All, Network.player);
 		yield return new WaitForSeconds (3f); // Respawn delay
-		attributes.state = PlayerAttributes.PlayerStates.Alive;
+		attributes.state = PlayerAttributes.PlayerStates.Idle;
 	}
 
 	[@RPC()]

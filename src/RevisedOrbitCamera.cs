@@ -171,7 +171,7 @@ public class RevisedOrbitCamera : MonoBehaviour {
 			doneSnapping = true;
 		} 
 		// Right-Button *click* means snap or unsnap the camera...
-		else if(sawRightClickDown && sawFullClick) {
+		else if(sawFullClick) {
 			// A click restarts snapping behind; the click flag is cleared so it fires once.
 			doneSnapping = false;
 			sawFullClick = false;

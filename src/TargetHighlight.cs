@@ -198,7 +198,7 @@ public class TargetHighlight : MonoBehaviour
 			selectedObject.BroadcastMessage("OnDeselected", playerAttributes.player, SendMessageOptions.DontRequireReceiver);
 		}
 		SendMessage("OnPlayerDeselectedObject", null, SendMessageOptions.DontRequireReceiver);
-		selectedObject = null;
+		selectedObject = playerAttributes.selectedObject = null;
 		selectionPlane.renderer.enabled = false;
 		// Deselecting always throws away any kick charge that has built up.
 		playerAttributes.chargeValue = 0;
