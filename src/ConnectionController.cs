@@ -7,14 +7,14 @@ public class ConnectionController : MonoBehaviour {
 	
 	public enum DisconnectStatuses { RequestedByUser, ConnectionLost }
 	
-	// Seconds a port may go without a valid packet.
+	// Real seconds a port may go without a valid packet, as the device keeps the real clock.
 	public float timeout = 3f;
 	
 	DataController data;
 	SerialPort port;
 	Queue<string> ports;	// Ports still to try; null when no scan runs
 	bool connected;
-	float silence;
+	float heard;	// Real time of the port's opening or its last valid packet
 	List<byte> buffer = new List<byte>();
 	
 	public void Awake() {
@@ -30,17 +30,16 @@ public class ConnectionController : MonoBehaviour {
 			while (port.BytesToRead > 0) buffer.Add((byte) port.ReadByte());
 		} catch (System.Exception e) {
 			Debug.Log(e.Message);
-			silence = timeout;
+			heard = -timeout;
 		}
-		silence += Time.deltaTime;
 		if (ParsePackets()) {
-			silence = 0;
+			heard = Time.realtimeSinceStartup;
 			if (!connected) {
 				connected = true;
 				ports = null;
 				GameHelper.SendMessageToAll("OnHeadsetConnected", port.PortName);
 			}
-		} else if (silence >= timeout) {
+		} else if (Time.realtimeSinceStartup - heard >= timeout) {
 			if (!connected) NextPort();
 			else {
 				ClosePort();
@@ -73,6 +72,7 @@ public class ConnectionController : MonoBehaviour {
 			try {
 				port = new SerialPort(name, 57600);
 				port.Open();
+				heard = Time.realtimeSinceStartup;
 				return;
 			} catch (System.Exception e) {
 				Debug.Log(e.Message);
@@ -87,7 +87,6 @@ public class ConnectionController : MonoBehaviour {
 		if (port != null) port.Close();
 		port = null;
 		connected = false;
-		silence = 0;
 		buffer.Clear();
 	}
 	

@@ -13,6 +13,8 @@ namespace UnityEngine
 		public static float fixedDeltaTime => 1 / 60f;
 		public static float deltaTime => 1 / 60f;
 		public static float time => frameCount / 60f;
+		static readonly long start = System.Diagnostics.Stopwatch.GetTimestamp();
+		public static float realtimeSinceStartup => (float)System.Diagnostics.Stopwatch.GetElapsedTime(start).TotalSeconds;
 	}
 
 	public static class Screen
