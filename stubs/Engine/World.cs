@@ -23,6 +23,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
+			foreach (var g in objects.Where(g => g.transform.parent == null).ToArray()) DestroyNow(g);
 			objects.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); kept.Clear();
 			scenes.Clear(); levelToLoad = null; makingPrefabs = loading = quit = false;
 			Time.frameCount = 0; Application.loadedLevel = -1; Application.loadedLevelName = null;
