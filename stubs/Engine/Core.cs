@@ -66,7 +66,6 @@ namespace UnityEngine
 			if (awoken && activeInHierarchy) World.Awake(c);
 			return c;
 		}
-		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component GetComponent(Type type) { return components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c)); }
 		public Component GetComponent(string type) { return components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type); }
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
@@ -138,12 +137,10 @@ namespace UnityEngine
 	{
 		public Coroutine StartCoroutine(IEnumerator routine) { return World.StartCoroutine(this, routine); }
 		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return World.StartCoroutine(this, routine); }
-		public void StopAllCoroutines() { World.coroutines.RemoveAll(c => c.owner == this); }
 		public void Invoke(string methodName, float time) { World.invokes.Add(new World.Invocation { owner = this, method = methodName, at = Time.time + time, rate = -1 }); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { World.invokes.Add(new World.Invocation { owner = this, method = methodName, at = Time.time + time, rate = repeatRate }); }
 		public void CancelInvoke() { World.invokes.RemoveAll(i => i.owner == this); }
 		public void CancelInvoke(string methodName) { World.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-		public bool IsInvoking(string methodName) { return World.invokes.Any(i => i.owner == this && i.method == methodName); }
 	}
 
 	public class YieldInstruction { }
@@ -166,6 +163,4 @@ namespace UnityEngine
 	}
 	public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 	[AttributeUsage(AttributeTargets.Method)] public sealed class RPC : Attribute { }
-	public sealed class SerializeField : Attribute { }
-	public sealed class HideInInspector : Attribute { }
 }

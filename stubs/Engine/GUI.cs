@@ -26,7 +26,6 @@ namespace UnityEngine
 		public Font font;
 		public GUIStyleState normal = new GUIStyleState();
 		public RectOffset margin = new RectOffset(), padding = new RectOffset();
-		public int fontSize;
 		public GUIStyle() { }
 		public GUIStyle(GUIStyle other) { name = other.name; font = other.font; }
 		public static implicit operator GUIStyle(string name) { return GUI.skin.GetStyle(name); }

@@ -54,7 +54,6 @@ namespace UnityEngine
 			scroll = nextScroll; nextScroll = 0;
 			mouseDelta = mouse - lastMouse; lastMouse = mouse;
 		}
-		internal static void EndFrame() { }
 		internal static List<Event> TakeEvents() { var list = events.Append(new Event { type = EventType.Repaint }).ToList(); events.Clear(); return list; }
 
 		internal static KeyCode Parse(string name)
@@ -67,15 +66,12 @@ namespace UnityEngine
 
 		public static Vector3 mousePosition => mouse;
 		public static bool anyKeyDown => down.Count > 0;
-		public static bool anyKey => held.Count > 0;
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKey(string name) { return GetKey(Parse(name)); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyDown(string name) { return GetKeyDown(Parse(name)); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 		public static bool GetKeyUp(string name) { return GetKeyUp(Parse(name)); }
-		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 
 		static KeyCode Button(string name)
 		{
@@ -102,6 +98,5 @@ namespace UnityEngine
 			}
 			throw new ArgumentException("Input Axis " + name + " is not setup.");
 		}
-		public static float GetAxisRaw(string name) { return GetAxis(name); }
 	}
 }

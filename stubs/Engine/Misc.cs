@@ -44,7 +44,6 @@ namespace UnityEngine
 		public static bool isDebugBuild => false;
 #endif
 		public static void Log(object message) { Console.Error.WriteLine(message); }
-		public static void LogWarning(object message) { Console.Error.WriteLine(message); }
 		public static void LogError(object message) { Console.Error.WriteLine(message); }
 	}
 
@@ -54,8 +53,6 @@ namespace UnityEngine
 		internal static Dictionary<string, object> values = new Dictionary<string, object>();
 		public static string GetString(string key, string defaultValue = "") { return values.TryGetValue(key, out var v) ? (string)v : defaultValue; }
 		public static void SetString(string key, string value) { values[key] = value; }
-		public static int GetInt(string key, int defaultValue = 0) { return values.TryGetValue(key, out var v) ? (int)v : defaultValue; }
-		public static void SetInt(string key, int value) { values[key] = value; }
 	}
 
 	public class TextAsset : Object { public string text; }

@@ -82,7 +82,6 @@ namespace UnityEngine
 			World.SendToAll("OnServerInitialized", player);
 			return NetworkConnectionError.NoError;
 		}
-		public static NetworkConnectionError InitializeServer(int connections, int listenPort, bool useNat) { return InitializeServer(connections, listenPort); }
 
 		public static NetworkConnectionError Connect(string host, int remotePort)
 		{
@@ -103,7 +102,6 @@ namespace UnityEngine
 			if (peer == 0) MasterServer.UnregisterHost();
 			peer = -1;
 		}
-		public static void Disconnect(int timeout) { Disconnect(); }
 
 		// Each frame: connections that came or went, and the outcome of a connect.
 		internal static void Poll()

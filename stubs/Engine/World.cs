@@ -256,7 +256,6 @@ namespace UnityEngine
 			foreach (var d in destroys.ToArray())
 				if (Time.time >= d.Value) { destroys.Remove(d); DestroyNow(d.Key); }
 			if (levelToLoad != null) LoadNow();
-			Input.EndFrame();
 			Time.frameCount++;
 		}
 
