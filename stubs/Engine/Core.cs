@@ -77,7 +77,6 @@ namespace UnityEngine
 		public Renderer renderer => GetComponent<Renderer>();
 		public AudioSource audio => GetComponent<AudioSource>();
 		public NetworkView networkView => GetComponent<NetworkView>();
-		public Camera camera => GetComponent<Camera>();
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { World.Send(new[] { this }, methodName, value, options); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
@@ -114,7 +113,6 @@ namespace UnityEngine
 		public Renderer renderer => gameObject.renderer;
 		public AudioSource audio => gameObject.audio;
 		public NetworkView networkView => gameObject.networkView;
-		public Camera camera => gameObject.camera;
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.SendMessage(methodName, value, options); }
 		public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, null, options); }
 		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.BroadcastMessage(methodName, value, options); }

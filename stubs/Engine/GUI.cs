@@ -42,8 +42,6 @@ namespace UnityEngine
 		}
 		public GUIStyle GetStyle(string styleName) { return FindStyle(styleName); }
 		public GUIStyle box => FindStyle("box");
-		public GUIStyle button => FindStyle("button");
-		public GUIStyle label => FindStyle("label");
 	}
 
 	public sealed class GUILayoutOption { }

@@ -22,7 +22,6 @@ namespace StandIn
 		}
 
 		public static void Scene(string name, Action build) { World.scenes.Add(new KeyValuePair<string, Action>(name, build)); }
-		public static IEnumerable<string> Scenes => World.scenes.Select(s => s.Key);
 
 		// Objects made inside build are Awoken together once all of them are made, as a scene's objects are.
 		public static void Build(Action build) { World.Build(build); }
@@ -35,7 +34,6 @@ namespace StandIn
 		}
 
 		public static bool Quit => World.quit;
-		public static float Now => Time.time;
 
 		public static void Step(int frames = 1) { for (int i = 0; i < frames && !World.quit; i++) World.Step(); }
 		public static void Run(float seconds) { Step(Mathf.RoundToInt(seconds * 60)); }

@@ -151,7 +151,6 @@ namespace UnityEngine
 		public string gameType, gameName, comment;
 		public int connectedPlayers, playerLimit, port;
 		public string[] ip;
-		public bool useNat, passwordProtected;
 	}
 
 	public class MasterServer

@@ -27,9 +27,8 @@ namespace UnityEngine
 
 	public class CharacterController : Collider
 	{
-		public float height = 2, radius = 0.5f, stepOffset = 0.3f, slopeLimit = 45;
+		public float height = 2, radius = 0.5f;
 		public Vector3 center;
-		public bool isGrounded;
 		public Vector3 velocity;
 		public CollisionFlags collisionFlags;
 		public override Bounds bounds => new Bounds(transform.position + center, new Vector3(radius * 2, height, radius * 2));
@@ -49,7 +48,6 @@ namespace UnityEngine
 					collisionFlags = CollisionFlags.Below;
 				}
 			}
-			isGrounded = (collisionFlags & CollisionFlags.Below) != 0;
 			velocity = (transform.position - start) / Time.deltaTime;
 			return collisionFlags;
 		}
@@ -59,7 +57,7 @@ namespace UnityEngine
 	{
 		public float mass = 1, drag;
 		public bool useGravity = true, isKinematic, freezeRotation;
-		public Vector3 velocity, angularVelocity, centerOfMass;
+		public Vector3 velocity, centerOfMass;
 		internal Vector3 force;
 		public Vector3 worldCenterOfMass => transform.TransformPoint(centerOfMass);
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
