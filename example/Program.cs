@@ -39,6 +39,7 @@ public static class Program
 						Host.Mouse(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
 						Host.Step();
 						break;
+					case "scroll": Host.Scroll(float.Parse(rest, CultureInfo.InvariantCulture)); Host.Step(); break;
 					case "click": if (!Host.Click(rest)) Console.WriteLine("nothing to click: " + rest); break;
 					case "type":
 						var field = rest.Split(' ', 2);
