@@ -57,6 +57,7 @@ namespace UnityEngine
 		internal static List<string> drawn = new List<string>(), lastFrame = new List<string>();
 		internal static string pendingClick;
 		internal static int pendingIndex, seen;
+		internal static bool answered;
 		internal static Dictionary<int, string> pendingText = new Dictionary<int, string>();
 		static int fieldCount;
 
@@ -92,7 +93,7 @@ namespace UnityEngine
 		{
 			if (pendingClick == null || pendingClick != caption.Trim() || seen++ != pendingIndex) return false;
 			pendingClick = null;
-			return true;
+			return answered = true;
 		}
 		internal static string Field(string text, int maxLength)
 		{

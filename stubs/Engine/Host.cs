@@ -60,8 +60,9 @@ namespace StandIn
 			if (mark > 0 && int.TryParse(caption.Substring(mark + 1), out n)) caption = caption.Substring(0, mark); else n = 1;
 			GUI.pendingIndex = n - 1;
 			GUI.pendingClick = caption;
+			GUI.answered = false;
 			Step();
-			return GUI.pendingClick == null;
+			return GUI.answered;
 		}
 		public static void Type(int field, string text) { GUI.pendingText[field] = text; Step(); }
 
@@ -73,7 +74,7 @@ namespace StandIn
 		public static string Show(string name)
 		{
 			var g = GameObject.Find(name);
-			if (!g) return name + ": not found";
+			if (!g) return name + ": not found\n";
 			var s = new StringBuilder(name + " at " + g.transform.position + "\n");
 			foreach (var c in g.components)
 			{
