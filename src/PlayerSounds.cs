@@ -62,6 +62,7 @@ public class PlayerSounds : MonoBehaviour
 			// Death sound plays from a separate spawned object so it can outlive the player.
 			var instance = (Transform) Instantiate(deathAudio, transform.position, Quaternion.identity);
 			instance.audio.clip = die;
+			instance.audio.Play();
 		}
 	}
 }

@@ -228,6 +228,8 @@ public class PlayerTests
 		Throw("Block 1", model, 15);
 		Assert.Equal(PlayerAttributes.PlayerStates.Dead, player.state);
 		Assert.False(model);
+		var sound = GameObject.Find("Death Sound(Clone)").audio;
+		Assert.True(sound.isPlaying && sound.clip.name == "die");
 		var ragdoll = GameObject.Find("Ragdoll(Clone)").transform;
 		Assert.Equal(spine.localRotation, ragdoll.Find("neuroboy_Skeleton_grp/neuroboy_spine_low_jnt").localRotation);
 		Host.Press(KeyCode.BackQuote);
