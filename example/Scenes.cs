@@ -77,6 +77,7 @@ public static class Scenes
 		gui.achievementSound = Sound("achievement");
 		var music = Get<MusicController>(game);
 		music.numMenus = 3;
+		game.audio.loop = true;
 		music.menuMusic = Sound("menu-music");
 		music.tutorialMusic = Sound("tutorial-music");
 		music.gameMusic = new[] { Sound("arena-music"), null };
@@ -233,7 +234,7 @@ public static class Scenes
 		Joints(ragdoll, typeof(MeshRenderer));
 		ragdollPrefab = ragdoll.transform;
 
-		var model = Make("Neuroboy", typeof(CharacterController), typeof(ThirdPersonController), typeof(Animation), typeof(PlayerAnimation), typeof(AudioSource),
+		var model = Make("Character", typeof(CharacterController), typeof(ThirdPersonController), typeof(Animation), typeof(PlayerAnimation), typeof(AudioSource),
 			typeof(PlayerSounds), typeof(NetworkView), typeof(NetworkInitModel), typeof(FindModelParent), typeof(NetworkKinematicController),
 			typeof(KinematicsAttributes), typeof(ShowPlayerName), typeof(SpawnRagdollOnDeath));
 		model.tag = "Player";

@@ -21,6 +21,13 @@ static class Play
 
 	public static T Find<T>(string name) where T : Component { return Scenes.Get<T>(GameObject.Find(name)); }
 
+	// Opens the multiplayer menu over the current scene; it lists the games the master server knows.
+	public static void ListGames()
+	{
+		new GameObject("Multiplayer menu").AddComponent(typeof(NetworkConfigMenu));
+		Host.Step();
+	}
+
 	// Starts a level on a server and spawns the local player's model with a key, as a player does.
 	public static PlayerAttributes Spawned(string level = "Arena Park")
 	{

@@ -39,11 +39,12 @@ public class StartTests
 		Host.Step(3);
 		Assert.True(Network.isServer);
 		Assert.Equal("Arena Park", Application.loadedLevelName);
-		MasterServer.RequestHostList("NeuroBoyDeathmatch");
-		Assert.Contains(MasterServer.PollHostList(), h => h.comment == "Ann's game" && h.port == 25000);
+		Play.ListGames();
+		Assert.True(Play.Shows(":  Ann's game (127.0.0.1)"));
 		Host.SendToAll("OnApplicationQuit");
-		MasterServer.RequestHostList("NeuroBoyDeathmatch");
-		Assert.Empty(MasterServer.PollHostList());
+		Host.Click("Refresh");
+		Host.Step();
+		Assert.True(Play.Shows("label No servers found."));
 	}
 
 	[Fact]
@@ -131,6 +132,7 @@ public class StartTests
 		Play.Start();
 		var music = Play.Find<AudioSource>("Game");
 		Assert.Equal("menu-music", music.clip.name);
+		Host.Run(2);
 		Assert.True(music.isPlaying);
 		Application.LoadLevel("Tutorial");
 		Host.Step();

@@ -53,8 +53,8 @@ public class TutorialTests
 		Host.Down(KeyCode.S);
 		Assert.True(Host.StepUntil(() => Application.loadedLevelName == "Arena Park"));
 		Assert.True(Network.isServer);
-		MasterServer.RequestHostList("NeuroBoyDeathmatch");
-		Assert.Contains(MasterServer.PollHostList(), h => h.comment == "Singleplayer Game");
+		Play.ListGames();
+		Assert.True(Play.Shows(":  Singleplayer Game ("));
 	}
 
 	[Fact]
