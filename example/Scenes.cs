@@ -15,7 +15,6 @@ public static class Scenes
 	static Transform[] tethers, infoboxes;
 	static bool advancedMode;
 
-	public static T Get<T>(GameObject go) where T : Component { return (T)go.GetComponent(typeof(T)); }
 	static GameObject Make(string name, params Type[] components)
 	{
 		var go = new GameObject(name);
@@ -41,7 +40,7 @@ public static class Scenes
 	{
 		advancedMode = UserStatus.isAdvancedModeEnabled = advanced;
 		Host.Prefabs(MakePrefabs);
-		Host.Scene("Main", () => { Menu("Main"); Get<Credits>(Make("Credits", typeof(Credits))).enabled = false; Escape(); });
+		Host.Scene("Main", () => { Menu("Main"); Make("Credits", typeof(Credits)).GetComponent<Credits>().enabled = false; Escape(); });
 		Host.Scene("PlayerConfig", () => { Menu("PlayerConfig"); Escape(); });
 		Host.Scene("NetworkConfig", () => { Menu("NetworkConfig"); Make("Network Config Menu", typeof(NetworkConfigMenu)); });
 		Host.Scene("Tutorial", Tutorial);
@@ -49,12 +48,12 @@ public static class Scenes
 		Host.Scene("Arena Park", ArenaPark);
 		Host.Scene("ExitSplash", () => Menu("ExitSplash"));
 		Host.Build(() => Kept(playerName));
-		var achievements = Get<AchievementController>(GameObject.Find("Game"));
+		var achievements = GameObject.Find("Game").GetComponent<AchievementController>();
 		achievements.InitializeAchievement("Welcome", "Started the game", 10, null);
 		achievements.InitializeAchievement("Mover", "Moved a block with your mind", 20, null);
 		achievements.InitializeAchievement("Zen", "Lifted a block by meditation", 30, null);
 		int level = Array.IndexOf(Levels, scene);
-		if (level >= 0) Get<QuickSceneLoader>(Make("Quick Scene Loader", typeof(QuickSceneLoader))).level = level == 0 ? global::Levels.TheTrainingGrounds : global::Levels.ArenaPark;
+		if (level >= 0) Make("Quick Scene Loader", typeof(QuickSceneLoader)).GetComponent<QuickSceneLoader>().level = level == 0 ? global::Levels.TheTrainingGrounds : global::Levels.ArenaPark;
 		else Application.LoadLevel(scene);
 	}
 
@@ -62,37 +61,37 @@ public static class Scenes
 	{
 		Make("ThinkGear", typeof(DataController), typeof(ConnectionController), typeof(DontDestroyOnLoad));
 
-		var local = Get<PlayerAttributes>(Make("Local Attributes", typeof(PlayerAttributes), typeof(DontDestroyOnLoad)));
+		var local = Make("Local Attributes", typeof(PlayerAttributes), typeof(DontDestroyOnLoad)).GetComponent<PlayerAttributes>();
 		local.playerName = playerName;
 		local.playerColor = new Color(0.2f, 0.6f, 1);
 		local.modelPrefab = modelPrefab;
 
 		var game = Make("Game", typeof(NetworkView), typeof(NetworkController), typeof(Chat), typeof(AchievementController), typeof(AchievementGUI),
 			typeof(AcceptUserInput), typeof(DebugModeNotify), typeof(MusicController), typeof(SignalQualityMeter), typeof(DontDestroyOnLoad));
-		Get<Chat>(game).messageBoxFont = Text("chat");
-		var gui = Get<AchievementGUI>(game);
+		game.GetComponent<Chat>().messageBoxFont = Text("chat");
+		var gui = game.GetComponent<AchievementGUI>();
 		gui.backgroundTexture = Art("achievement-background", 655, 100);
 		gui.headerFontEn = Text("header");
 		gui.descriptionFontEn = Text("description");
 		gui.achievementSound = Sound("achievement");
-		var music = Get<MusicController>(game);
+		var music = game.GetComponent<MusicController>();
 		music.numMenus = 3;
 		game.audio.loop = true;
 		music.menuMusic = Sound("menu-music");
 		music.tutorialMusic = Sound("tutorial-music");
 		music.gameMusic = new[] { Sound("arena-music"), null };
-		Get<SignalQualityMeter>(game).signalTextures = Enumerable.Range(0, 6).Select(i => (Texture)Art("signal" + i)).ToArray();
+		game.GetComponent<SignalQualityMeter>().signalTextures = Enumerable.Range(0, 6).Select(i => (Texture)Art("signal" + i)).ToArray();
 
 		var camera = Make("Main Camera", typeof(Camera), typeof(GUILayer), typeof(RevisedOrbitCamera), typeof(DontDestroyOnLoad));
 		camera.tag = "MainCamera";
 		camera.transform.position = new Vector3(0, 3, -6);
 	}
 
-	static void Menu(string name) { Get<MenuBackground>(Make("Background", typeof(MenuBackground))).background = Art(name + "-background", 1024, 768); }
+	static void Menu(string name) { Make("Background", typeof(MenuBackground)).GetComponent<MenuBackground>().background = Art(name + "-background", 1024, 768); }
 
 	static void Escape()
 	{
-		var menu = Get<EscapeMenu>(Make("Escape Menu", typeof(EscapeMenu)));
+		var menu = Make("Escape Menu", typeof(EscapeMenu)).GetComponent<EscapeMenu>();
 		menu.overlay = Art("overlay");
 		menu.overlayColor = new Color(0, 0, 0, 0.5f);
 		menu.enableAdvancedMode = advancedMode;
@@ -101,7 +100,7 @@ public static class Scenes
 	static Slide Slide(string key) { return new Slide { key = key, image = Art("slide-" + key), helpAudio = Sound("help-" + key) }; }
 	static void Tutorial()
 	{
-		var display = Get<HeadsetTutorialDisplay>(Make("Headset Tutorial", typeof(HeadsetTutorialDisplay)));
+		var display = Make("Headset Tutorial", typeof(HeadsetTutorialDisplay)).GetComponent<HeadsetTutorialDisplay>();
 		display.introSlide = Slide("intro");
 		display.contentSlides = new[] { Slide("headband"), Slide("sensor"), Slide("earclip") };
 		display.verificationSlide = Slide("verify");
@@ -125,7 +124,7 @@ public static class Scenes
 	{
 		var zone = Make(name, components);
 		zone.transform.position = position;
-		var box = Get<BoxCollider>(zone) ?? (BoxCollider)zone.AddComponent(typeof(BoxCollider));
+		var box = zone.GetComponent<BoxCollider>() ?? (BoxCollider)zone.AddComponent(typeof(BoxCollider));
 		box.isTrigger = true;
 		box.size = size;
 		return zone;
@@ -136,24 +135,24 @@ public static class Scenes
 		Make("Terrain", typeof(Terrain));
 		var spawn = Make("Respawn");
 		spawn.tag = "Respawn";
-		var spawner = Get<PlayerSpawnController>(Make("Player Spawn Controller", typeof(PlayerSpawnController)));
+		var spawner = Make("Player Spawn Controller", typeof(PlayerSpawnController)).GetComponent<PlayerSpawnController>();
 		spawner.playerPrefab = playerPrefab;
-		spawner.followCamera = Get<RevisedOrbitCamera>(GameObject.Find("Main Camera"));
+		spawner.followCamera = GameObject.Find("Main Camera").GetComponent<RevisedOrbitCamera>();
 		Make("Server Force Controller", typeof(NetworkServerForceController));
 
 		var hud = Make("HUD", typeof(CartoonForceMeter), typeof(CartoonHealthMeter), typeof(ForceDock), typeof(PowIndicator));
 		var padding = new RectOffset(10, 10, 10, 10);
-		var force = Get<CartoonForceMeter>(hud);
+		var force = hud.GetComponent<CartoonForceMeter>();
 		force.meters = new[] { Meter("attention", MeterType.Attention), Meter("meditation", MeterType.Meditation) };
 		force.padding = padding;
-		var health = Get<CartoonHealthMeter>(hud);
+		var health = hud.GetComponent<CartoonHealthMeter>();
 		health.meter = Meter("health", MeterType.Attention);
 		health.padding = padding;
-		var dock = Get<ForceDock>(hud);
+		var dock = hud.GetComponent<ForceDock>();
 		dock.skin = new GUISkin { name = "dock" };
 		dock.padding = padding;
 		dock.buttons = new[] { "pull", "kick", "lift", "burn", "push" }.Select((n, i) => new DockButton { force = (PlayerAttributes.WeaponStates)(i + 1), inactive = Art("dock-" + n), active = Art("dock-" + n + "-active") }).ToArray();
-		var pow = Get<PowIndicator>(hud);
+		var pow = hud.GetComponent<PowIndicator>();
 		pow.powTexture = Art("pow", 402, 256);
 		pow.fillTexture = Art("pow-fill", 300, 300);
 		Escape();
@@ -167,7 +166,7 @@ public static class Scenes
 	static void TrainingGrounds()
 	{
 		Level();
-		var controller = Get<TutorialInfoboxController>(Make("Tutorial Infobox Controller", typeof(TutorialInfoboxController)));
+		var controller = Make("Tutorial Infobox Controller", typeof(TutorialInfoboxController)).GetComponent<TutorialInfoboxController>();
 		controller.infoboxes = infoboxes;
 
 		var block = Block("Push Block", new Vector3(0, 0.5f, 6));
@@ -175,16 +174,16 @@ public static class Scenes
 		var barrier = Block("Barrier", new Vector3(0, 1, 20), 2);
 		var stonePoint = Make("Stone Point");
 		stonePoint.transform.position = new Vector3(0, 0.5f, 24);
-		var entry = Get<TutorialEntryTrigger>(Zone("Entry Zone", new Vector3(0, 1, 14), new Vector3(4, 2, 4), typeof(MeshRenderer), typeof(TutorialEntryTrigger)));
+		var entry = Zone("Entry Zone", new Vector3(0, 1, 14), new Vector3(4, 2, 4), typeof(MeshRenderer), typeof(TutorialEntryTrigger)).GetComponent<TutorialEntryTrigger>();
 		entry.destroyObjects = new[] { barrier };
 		entry.spawnObjects = new[] { new SpawnObject { @object = stonePrefab, objectTransform = stonePoint.transform } };
 		entry.achievementSound = Sound("step-complete");
 
 		var crate = Block("Crate", new Vector3(6, 0.5f, 6));
 		crate.AddComponent(typeof(TutorialBurnTrigger));
-		Get<TutorialBurnTrigger>(crate).destroyObjects = new[] { Block("Burn Barrier", new Vector3(6, 1, 12), 2) };
+		crate.GetComponent<TutorialBurnTrigger>().destroyObjects = new[] { Block("Burn Barrier", new Vector3(6, 1, 12), 2) };
 
-		Get<TutorialPostFlight>(Zone("Post Flight", new Vector3(0, 1, -10), new Vector3(4, 2, 4), typeof(TutorialPostFlight))).skin = new GUISkin { name = "postflight" };
+		Zone("Post Flight", new Vector3(0, 1, -10), new Vector3(4, 2, 4), typeof(TutorialPostFlight)).GetComponent<TutorialPostFlight>().skin = new GUISkin { name = "postflight" };
 	}
 
 	static void ArenaPark()
@@ -215,22 +214,22 @@ public static class Scenes
 		infoboxes = new[] { "push", "burn", "exit" }.Select(key =>
 		{
 			var box = Zone(key + " infobox", Vector3.zero, new Vector3(6, 4, 6), typeof(Infobox));
-			Get<Infobox>(box).key = key;
-			Get<Infobox>(box).helpImage = Art("info-" + key);
+			box.GetComponent<Infobox>().key = key;
+			box.GetComponent<Infobox>().helpImage = Art("info-" + key);
 			return box.transform;
 		}).ToArray();
 		stonePrefab = Block("Stepping Stone", Vector3.zero).transform;
 
 		var label = Make("Damage Label", typeof(MeshRenderer), typeof(TextMesh), typeof(DamageLabel));
-		Get<TextMesh>(label).font = Text("damage");
+		label.GetComponent<TextMesh>().font = Text("damage");
 		damageLabelPrefab = label.transform;
 		var nameLabel = Make("Name Label", typeof(MeshRenderer), typeof(TextMesh));
-		Get<TextMesh>(nameLabel).font = Text("name");
+		nameLabel.GetComponent<TextMesh>().font = Text("name");
 		nameLabelPrefab = nameLabel.transform;
 		deathAudioPrefab = Make("Death Sound", typeof(AudioSource), typeof(OneShotAudioDestructor)).transform;
 
 		var ragdoll = Make("Ragdoll", typeof(NetworkRemoveAfterDelay));
-		Get<NetworkRemoveAfterDelay>(ragdoll).enableFade = true;
+		ragdoll.GetComponent<NetworkRemoveAfterDelay>().enableFade = true;
 		Joints(ragdoll, typeof(MeshRenderer));
 		ragdollPrefab = ragdoll.transform;
 
@@ -238,26 +237,26 @@ public static class Scenes
 			typeof(PlayerSounds), typeof(NetworkView), typeof(NetworkInitModel), typeof(FindModelParent), typeof(NetworkKinematicController),
 			typeof(KinematicsAttributes), typeof(ShowPlayerName), typeof(SpawnRagdollOnDeath));
 		model.tag = "Player";
-		Get<CharacterController>(model).center = new Vector3(0, 1, 0);
+		model.GetComponent<CharacterController>().center = new Vector3(0, 1, 0);
 		foreach (var clip in new[] { "idle1", "walk", "run", "jump", "jumpfall", "jumpland", "ledgefall", "push", "pull", "lift", "shoot" })
-			Get<Animation>(model).AddClip(new AnimationClip { name = clip }, clip);
-		var sounds = Get<PlayerSounds>(model);
+			model.GetComponent<Animation>().AddClip(new AnimationClip { name = clip }, clip);
+		var sounds = model.GetComponent<PlayerSounds>();
 		sounds.walk = Sound("walk"); sounds.run = Sound("run"); sounds.jump = Sound("jump"); sounds.damage = Sound("damage"); sounds.die = Sound("die");
 		sounds.deathAudio = deathAudioPrefab;
-		Get<ShowPlayerName>(model).playerNamePrefab = nameLabelPrefab;
-		Get<SpawnRagdollOnDeath>(model).ragdoll = ragdollPrefab;
+		model.GetComponent<ShowPlayerName>().playerNamePrefab = nameLabelPrefab;
+		model.GetComponent<SpawnRagdollOnDeath>().ragdoll = ragdollPrefab;
 		Joints(model, null);
 		modelPrefab = model.transform;
 
 		var player = Make("Player", typeof(NetworkView), typeof(PlayerAttributes), typeof(AttributeController), typeof(PlayerStateController),
 			typeof(HealthChangeController), typeof(LassoController), typeof(TargetHighlight), typeof(NetworkInitPlayer));
-		Get<HealthChangeController>(player).damageDisplayPrefab = damageLabelPrefab;
-		var lasso = Get<LassoController>(player);
+		player.GetComponent<HealthChangeController>().damageDisplayPrefab = damageLabelPrefab;
+		var lasso = player.GetComponent<LassoController>();
 		lasso.liftLasso = tethers[0]; lasso.pushLasso = tethers[1]; lasso.puntLasso = tethers[2]; lasso.pullLasso = tethers[3]; lasso.burnLasso = tethers[4];
 		var plane = Child(player, "Selection Plane", typeof(MeshFilter), typeof(MeshRenderer), typeof(DeformSelection));
 		plane.GetComponent<MeshFilter>().mesh.vertices = new[] { new Vector3(-5, 0, -5), new Vector3(5, 0, -5), new Vector3(-5, 0, 5), new Vector3(5, 0, 5) };
 		plane.GetComponent<MeshRenderer>().enabled = false;
-		var highlight = Get<TargetHighlight>(player);
+		var highlight = player.GetComponent<TargetHighlight>();
 		highlight.selectionPlane = plane;
 		highlight.highlightColor = Color.white;
 		playerPrefab = player.transform;

@@ -19,7 +19,7 @@ static class Play
 
 	public static bool Shows(string text) { return Host.Drawn.Any(line => line.Contains(text)); }
 
-	public static T Find<T>(string name) where T : Component { return Scenes.Get<T>(GameObject.Find(name)); }
+	public static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
 
 	// Opens the multiplayer menu over the current scene; it lists the games the master server knows.
 	public static void ListGames()

@@ -35,8 +35,8 @@ public class PlayerTests
 	public void WalksRunsJumpsAndLands()
 	{
 		var model = Play.Spawned().character;
-		var controller = Scenes.Get<ThirdPersonController>(model.gameObject);
-		var animation = Scenes.Get<Animation>(model.gameObject);
+		var controller = model.GetComponent<ThirdPersonController>();
+		var animation = model.GetComponent<Animation>();
 		Host.Down(KeyCode.W);
 		Host.Run(1);
 		Assert.Equal(MovementState.walking, controller.movement);
@@ -210,7 +210,7 @@ public class PlayerTests
 		var bar = Host.Drawn.Single(l => l.StartsWith("texture health-meter-bar"));
 		Throw("Block 2", model, 15);
 		Assert.InRange(player.health, 77, 78);
-		Assert.Equal("22", Scenes.Get<TextMesh>(GameObject.Find("Damage Label(Clone)")).text);
+		Assert.Equal("22", GameObject.Find("Damage Label(Clone)").GetComponent<TextMesh>().text);
 		Assert.Equal("damage", model.audio.oneShots.Single().name);
 		Assert.True(model.position.z < -1);
 		Host.Run(1);
@@ -259,13 +259,13 @@ public class PlayerTests
 			return copy;
 		}
 		var remote = Arrive(Play.Find<PlayerSpawnController>("Player Spawn Controller").playerPrefab);
-		var attributes = Scenes.Get<PlayerAttributes>(remote.gameObject);
+		var attributes = remote.GetComponent<PlayerAttributes>();
 		attributes.player = bob; attributes.playerName = "Bob"; attributes.playerColor = new Color(1, 0, 0, 0.5f);
 		var model = Arrive(player.modelPrefab);
 		model.SendMessage("FindParentRPC", bob);
 		Host.Run(0.5f);
 		var label = remote.Find("Name Label(Clone)");
-		Assert.Equal("Bob", Scenes.Get<TextMesh>(label.gameObject).text);
+		Assert.Equal("Bob", label.GetComponent<TextMesh>().text);
 		Assert.Equal(Color.red, label.renderer.material.color);
 		Near(model.position + Vector3.up * 2.2f, label.position);
 		Assert.Null(player.transform.Find("Name Label(Clone)"));
