@@ -57,7 +57,6 @@ namespace UnityEngine
 		internal static List<string> drawn = new List<string>(), lastFrame = new List<string>();
 		internal static string pendingClick;
 		internal static int pendingIndex, seen;
-		internal static bool answered;
 		internal static Dictionary<int, string> pendingText = new Dictionary<int, string>();
 		static int fieldCount;
 
@@ -84,7 +83,6 @@ namespace UnityEngine
 			}
 			Event.current = null;
 			lastFrame = drawn;
-			pendingClick = null;
 			pendingText.Clear();
 		}
 
@@ -93,7 +91,7 @@ namespace UnityEngine
 		{
 			if (pendingClick == null || pendingClick != caption.Trim() || seen++ != pendingIndex) return false;
 			pendingClick = null;
-			return answered = true;
+			return true;
 		}
 		internal static string Field(string text, int maxLength)
 		{

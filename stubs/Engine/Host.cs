@@ -56,13 +56,15 @@ namespace StandIn
 		// "caption#2" is the second one drawn with that caption.
 		public static bool Click(string caption)
 		{
-			int mark = caption.LastIndexOf('#'), n = 1;
+			int mark = caption.LastIndexOf('#'), n;
 			if (mark > 0 && int.TryParse(caption.Substring(mark + 1), out n)) caption = caption.Substring(0, mark); else n = 1;
 			GUI.pendingIndex = n - 1;
 			GUI.pendingClick = caption;
-			GUI.answered = false;
 			Step();
-			return GUI.answered;
+			// A control that answers takes the click; one left pending was drawn by nothing.
+			bool answered = GUI.pendingClick == null;
+			GUI.pendingClick = null;
+			return answered;
 		}
 		public static void Type(int field, string text) { GUI.pendingText[field] = text; Step(); }
 

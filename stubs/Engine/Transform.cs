@@ -19,8 +19,7 @@ namespace UnityEngine
 			{
 				var p = position; var r = rotation;
 				if (parentTransform != null) parentTransform.children.Remove(this);
-				parentTransform = value;
-				if (value != null) value.children.Add(this);
+				Attach(value);
 				position = p; rotation = r;
 			}
 		}

@@ -19,7 +19,7 @@ namespace UnityEngine
 		internal static List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
 		internal static string levelToLoad;
 		internal static bool makingPrefabs, loading, quit;
-				static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+		static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
 		internal static void Reset()
 		{
