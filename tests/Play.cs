@@ -21,6 +21,17 @@ static class Play
 
 	public static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
 
+	// Points the mouse at a place in the world, as the player sees it.
+	public static void Aim(Vector3 at) { var s = Camera.main.WorldToScreenPoint(at); Host.Mouse(s.x, s.y); Host.Step(); }
+	// Clicks the object on screen.
+	public static GameObject Select(string name)
+	{
+		var target = GameObject.Find(name);
+		Aim(target.transform.position);
+		Host.Press(KeyCode.Mouse0);
+		return target;
+	}
+
 	// Opens the multiplayer menu over the current scene; it lists the games the master server knows.
 	public static void ListGames()
 	{

@@ -6,14 +6,6 @@ using W = PlayerAttributes.WeaponStates;
 
 public class PlayerTests
 {
-	static void Aim(Vector3 at) { var s = Camera.main.WorldToScreenPoint(at); Host.Mouse(s.x, s.y); Host.Step(); }
-	static GameObject Select(string name)
-	{
-		var block = GameObject.Find(name);
-		Aim(block.transform.position);
-		Host.Press(KeyCode.Mouse0);
-		return block;
-	}
 	// The headset's readings, as ConnectionController stores them from its packets.
 	static void Readings(int attention, int meditation)
 	{
@@ -84,7 +76,7 @@ public class PlayerTests
 		Host.Run(1);
 		Assert.InRange(Mathf.DeltaAngle(0, camera.eulerAngles.y), -1, 1);
 		Assert.Equal(3, Distance(), 1);
-		Select("Block 3");
+		Play.Select("Block 3");
 		Host.Run(1);
 		var toBlock = GameObject.Find("Block 3").transform.position - model.position;
 		Assert.Equal(Mathf.Atan2(toBlock.x, toBlock.z) * Mathf.Rad2Deg, camera.eulerAngles.y, 0);
@@ -116,7 +108,7 @@ public class PlayerTests
 		var player = Play.Spawned();
 		var block = GameObject.Find("Block 1");
 		var plane = GameObject.Find("Selection Plane");
-		Aim(block.transform.position);
+		Play.Aim(block.transform.position);
 		Assert.Equal(1.2f, block.renderer.material.color.a, 3);
 		Host.Press(KeyCode.Mouse0);
 		Assert.Equal(block, player.selectedObject);
@@ -127,7 +119,7 @@ public class PlayerTests
 		Assert.Null(player.selectedObject);
 		Assert.False(plane.renderer.enabled);
 		Assert.Equal(1, block.renderer.material.color.a, 3);
-		Select("Block 1");
+		Play.Select("Block 1");
 		Assert.Equal(block, player.selectedObject);
 		block.transform.position = new Vector3(-2, 0.5f, 60);
 		Host.Step();
@@ -140,7 +132,7 @@ public class PlayerTests
 	{
 		var player = Play.Spawned();
 		Readings(70, 100);
-		var block = Select("Block 1").transform;
+		var block = Play.Select("Block 1").transform;
 		Host.Click("dock-push");
 		Host.Run(1);
 		Assert.True(block.position.z > 10 && block.rigidbody.velocity.z > 4);
@@ -166,7 +158,7 @@ public class PlayerTests
 		Play.Spawned();
 		Readings(100, 100);
 		Play.Find<NetworkServerForceController>("Server Force Controller").pushPullCutoffDistance = 5;
-		var block = Select("Block 1").transform;
+		var block = Play.Select("Block 1").transform;
 		var start = block.position;
 		Host.Click("dock-push");
 		Host.Run(1);
@@ -182,7 +174,7 @@ public class PlayerTests
 		Readings(100, 0);
 		Host.Press(KeyCode.Alpha2);
 		var block = GameObject.Find("Block 1");
-		Aim(block.transform.position);
+		Play.Aim(block.transform.position);
 		Host.Down(KeyCode.Mouse0);
 		Host.Run(1);
 		Assert.Equal(25, player.chargeValue, 0);

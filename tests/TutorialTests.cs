@@ -7,13 +7,7 @@ public class TutorialTests
 	static void Walk(KeyCode key, int frames) { Host.Down(key); Host.Step(frames); Host.Up(key); }
 
 	// Clicks the object on screen and picks the weapon's dock button.
-	static void Use(string target, string weapon)
-	{
-		var s = Camera.main.WorldToScreenPoint(GameObject.Find(target).transform.position);
-		Host.Mouse(s.x, s.y);
-		Host.Press(KeyCode.Mouse0);
-		Host.Click(weapon);
-	}
+	static void Use(string target, string weapon) { Play.Select(target); Host.Click(weapon); }
 
 	[Fact]
 	public void TrainingGroundsStepByStep()
