@@ -39,12 +39,11 @@ public class NetworkServerForceController : MonoBehaviour
 	int eSense = 0;
 	GameObject selectedObject = null;
 	Transform character = null;
-	// BURN is never reset inside the loop, so each later burning player's message carries the sum
-	// of all earlier burn values in this step.
-	int BURN = 0;
 
 	 foreach (PlayerAttributes attribute in attributes)
 		  {
+		// Each player's burn is its own, so it starts at zero for every player.
+		int BURN = 0;
 		if (attribute && attribute.character && attribute.state == PlayerAttributes.PlayerStates.ALIVE)
 		{
 			character = attribute.character;
@@ -103,8 +102,6 @@ public class NetworkServerForceController : MonoBehaviour
 						break;
 				
 				}
-				// Sent when the running total is positive, even if this player's weapon is not
-				// BURN.
 				if (BURN > 0) selectedObject.SendMessage("TriggerBurn", BURN, SendMessageOptions.DontRequireReceiver);
 				// A non-burn weapon out of range, or BURN itself, adds a zero force here.
 				selectedObject.rigidbody.AddForce(force);

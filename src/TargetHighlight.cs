@@ -145,7 +145,7 @@ public class TargetHighlight : MonoBehaviour
 				selectionPlane.transform.position = newPosition + Vector3.up * Terrain.activeTerrain.SampleHeight(newPosition);
 				// When the target changes without passing through null, listeners are told to
 				// rebuild the tether.
-				if (prevSelectedObject != selectedObject)
+				if (prevSelectedObject && prevSelectedObject != selectedObject)
 				{
 					SendMessage("OnPlayerDeselectedObject", null, SendMessageOptions.DontRequireReceiver);
 					SendMessage("OnPlayerSelectedObject", selectedObject.transform, SendMessageOptions.DontRequireReceiver);
@@ -178,6 +178,8 @@ public class TargetHighlight : MonoBehaviour
 	public virtual void  OnPlayerDied()
 	{
 		enabled = false;
+		// Only the owning peer raised the highlight of its selection, so only it takes it back.
+		if (networkView.isMine) DeselectObject();
 		selectionPlane.renderer.enabled = false;
 		playerAttributes.selectedObject = null;
 	}

@@ -21,6 +21,8 @@ public class PlayerTests
 		block.rigidbody.velocity = new Vector3(0, 0, -speed);
 		Host.Step(10);
 	}
+	// Records the burn that each TriggerBurn message carries.
+	class Burns : MonoBehaviour { public System.Collections.Generic.List<int> taken = new System.Collections.Generic.List<int>(); void TriggerBurn(int burn) { taken.Add(burn); } }
 	static void Near(Vector3 expected, Vector3 actual) { Assert.True(Vector3.Distance(expected, actual) < 0.05f, expected + " != " + actual); }
 
 	[Fact]
@@ -168,6 +170,26 @@ public class PlayerTests
 	}
 
 	[Fact]
+	public void EachBurnReachesOnlyItsOwnTargetWithItsOwnValue()
+	{
+		var model = Play.Spawned().character;
+		var values = new System.Collections.Generic.Dictionary<string, int> { { "Block 1", 30 }, { "Block 2", 50 }, { "Block 3", 60 } };
+		foreach (var block in values.Keys)
+		{
+			var other = (PlayerAttributes)new GameObject("Other Player").AddComponent(typeof(PlayerAttributes));
+			other.character = model; other.state = PlayerAttributes.PlayerStates.ALIVE; other.eSenseValue = values[block];
+			other.selectedObject = GameObject.Find(block);
+			other.activeWeapon = block == "Block 3" ? W.PUSH : W.BURN;
+			other.selectedObject.AddComponent(typeof(Burns));
+		}
+		Host.Run(1.1f);
+		System.Collections.Generic.List<int> Taken(string block) { return GameObject.Find(block).GetComponent<Burns>().taken; }
+		Assert.Equal(new[] { 30 }, Taken("Block 1").Distinct());
+		Assert.Equal(new[] { 50 }, Taken("Block 2").Distinct());
+		Assert.Empty(Taken("Block 3"));
+	}
+
+	[Fact]
 	public void HeldFireChargesTheKickAndReleasePuntsTheBlock()
 	{
 		var player = Play.Spawned();
@@ -214,12 +236,14 @@ public class PlayerTests
 	{
 		var player = Play.Spawned();
 		var model = player.character;
+		var selected = Play.Select("Block 2");
 		var spine = model.Find("neuroboy_Skeleton_grp/neuroboy_spine_low_jnt");
 		spine.localRotation = Quaternion.Euler(0, 0, 40);
 		player.health = 5;
 		Throw("Block 1", model, 15);
 		Assert.Equal(PlayerAttributes.PlayerStates.Dead, player.state);
 		Assert.False(model);
+		Assert.Equal(1, selected.renderer.material.color.a, 3);
 		var sound = GameObject.Find("Death Sound(Clone)").audio;
 		Assert.True(sound.isPlaying && sound.clip.name == "die");
 		var ragdoll = GameObject.Find("Ragdoll(Clone)").transform;
