@@ -47,7 +47,8 @@ public class DamageLabel : MonoBehaviour
 			if (Time.time > (activationTime + (disappearDuration - fadeDuration)))
 			{
 				var lerpPercent = (Time.time - activationTime - (disappearDuration - fadeDuration))/fadeDuration;
-				textMesh.font.material.color = Color.Lerp(Color.red, Color.clear, lerpPercent);
+				// The renderer's own copy of the material fades, so other labels keep their colour.
+				meshRenderer.material.color = Color.Lerp(Color.red, Color.clear, lerpPercent);
 			}
 		}
 		else

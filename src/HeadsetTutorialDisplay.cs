@@ -99,7 +99,7 @@ public class HeadsetTutorialDisplay : MonoBehaviour {
 				else if(Event.current != null && Event.current.type == EventType.KeyDown && Event.current.keyCode == KeyCode.B) nextState = TutorialState.NextStage;
 			break;
 			
-			// This state is never left, so the requests are sent again on every OnGUI call.
+			// The requests are sent once; the display then turns itself off until the level loads.
 			case TutorialState.NextStage:
 				GameObject[] gameObjects = (GameObject[]) GameObject.FindObjectsOfType(typeof(GameObject));
 		
@@ -107,6 +107,7 @@ public class HeadsetTutorialDisplay : MonoBehaviour {
 					gameObjects[i].SendMessage("OnRequestServerStart", "Tank, load the 'jump' program.", SendMessageOptions.DontRequireReceiver);
 					gameObjects[i].SendMessage("OnRequestLevelLoad", "The Training Grounds", SendMessageOptions.DontRequireReceiver);
 				}
+				enabled = false;
 				break;
 			
 			case TutorialState.MainMenu:

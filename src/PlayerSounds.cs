@@ -31,17 +31,15 @@ public class PlayerSounds : MonoBehaviour
 		else if (movement == MovementState.walking) {
 			if (audio.isPlaying && audio.clip != walk) audio.Stop();
 			if (!audio.isPlaying) {
-				// The clip is assigned after Play, so the first play after a switch may use the
-				// previous clip.
-				audio.Play();
 				audio.clip = walk;
+				audio.Play();
 			}
 		}
 		else if (movement == MovementState.running) {
 			if (audio.isPlaying && audio.clip != run) audio.Stop();
 			if (!audio.isPlaying) {
-				audio.Play();
 				audio.clip = run;
+				audio.Play();
 			}
 		}
 		else if (movement == MovementState.in_air) {

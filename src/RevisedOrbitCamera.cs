@@ -218,7 +218,9 @@ public class RevisedOrbitCamera : MonoBehaviour {
 		// Convert floats to int to avoid precision errors
 		int localXRot = (int) y;
 		int targetXRot = (int) targetY;
-		int localRot = (int) x;
+		// x may sit just below zero while targetX is near 360, so it is compared by its offset
+		// from targetX.
+		int localRot = (int) (targetX + Mathf.DeltaAngle(targetX, x));
 		int targetRot = (int) targetX;
 		
 		// Done once all values are the same
