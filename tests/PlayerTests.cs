@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using StandIn;
 using UnityEngine;
@@ -22,7 +23,7 @@ public class PlayerTests
 		Host.Step(10);
 	}
 	// Records the burn that each TriggerBurn message carries.
-	class Burns : MonoBehaviour { public System.Collections.Generic.List<int> taken = new System.Collections.Generic.List<int>(); void TriggerBurn(int burn) { taken.Add(burn); } }
+	class Burns : MonoBehaviour { public List<int> taken = new List<int>(); void TriggerBurn(int burn) { taken.Add(burn); } }
 	static void Near(Vector3 expected, Vector3 actual) { Assert.True(Vector3.Distance(expected, actual) < 0.05f, expected + " != " + actual); }
 
 	[Fact]
@@ -173,7 +174,7 @@ public class PlayerTests
 	public void EachBurnReachesOnlyItsOwnTargetWithItsOwnValue()
 	{
 		var model = Play.Spawned().character;
-		var values = new System.Collections.Generic.Dictionary<string, int> { { "Block 1", 30 }, { "Block 2", 50 }, { "Block 3", 60 } };
+		var values = new Dictionary<string, int> { { "Block 1", 30 }, { "Block 2", 50 }, { "Block 3", 60 } };
 		foreach (var block in values.Keys)
 		{
 			var other = (PlayerAttributes)new GameObject("Other Player").AddComponent(typeof(PlayerAttributes));
@@ -183,7 +184,7 @@ public class PlayerTests
 			other.selectedObject.AddComponent(typeof(Burns));
 		}
 		Host.Run(1.1f);
-		System.Collections.Generic.List<int> Taken(string block) { return GameObject.Find(block).GetComponent<Burns>().taken; }
+		List<int> Taken(string block) { return GameObject.Find(block).GetComponent<Burns>().taken; }
 		Assert.Equal(new[] { 30 }, Taken("Block 1").Distinct());
 		Assert.Equal(new[] { 50 }, Taken("Block 2").Distinct());
 		Assert.Empty(Taken("Block 3"));
