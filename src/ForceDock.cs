@@ -46,16 +46,16 @@ public class ForceDock : MonoBehaviour
 			switch (Event.current.keyCode)
 			{
 				case KeyCode.Alpha1:
-					attributes.activeWeapon = SelectActiveWeapon(PlayerAttributes.WeaponStates.EARTH);
+					attributes.activeWeapon = SelectActiveWeapon(PlayerAttributes.WeaponStates.PULL);
 					break;
 				case KeyCode.Alpha2:
-					attributes.activeWeapon = SelectActiveWeapon(PlayerAttributes.WeaponStates.FIRE);
+					attributes.activeWeapon = SelectActiveWeapon(PlayerAttributes.WeaponStates.PUNT);
 					break;
 				case KeyCode.Alpha3:
-					attributes.activeWeapon = SelectActiveWeapon(PlayerAttributes.WeaponStates.WIND);
+					attributes.activeWeapon = SelectActiveWeapon(PlayerAttributes.WeaponStates.LIFT);
 					break;
 				case KeyCode.Alpha4:
-					attributes.activeWeapon = SelectActiveWeapon(PlayerAttributes.WeaponStates.WATER);
+					attributes.activeWeapon = SelectActiveWeapon(PlayerAttributes.WeaponStates.BURN);
 					break;
 			}
 		}

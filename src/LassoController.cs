@@ -36,19 +36,19 @@ public class LassoController : MonoBehaviour
 		Transform newLasso = null;
 		switch (currentActiveWeapon)
 		{
-			case PlayerAttributes.WeaponStates.Five:
+			case PlayerAttributes.WeaponStates.PUSH:
 				newLasso = pushLasso;
 				break;
-			case PlayerAttributes.WeaponStates.One:
+			case PlayerAttributes.WeaponStates.PULL:
 				newLasso = pullLasso;
 				break;
-			case PlayerAttributes.WeaponStates.Three:
+			case PlayerAttributes.WeaponStates.LIFT:
 				newLasso = liftLasso;
 				break;
-			case PlayerAttributes.WeaponStates.Four:
+			case PlayerAttributes.WeaponStates.BURN:
 				newLasso = burnLasso;
 				break;
-			case PlayerAttributes.WeaponStates.Two:
+			case PlayerAttributes.WeaponStates.PUNT:
 				newLasso = puntLasso;
 				break;
 			default:
@@ -103,7 +103,7 @@ public class LassoController : MonoBehaviour
 			// The kick weapon follows the stored charge, and the others follow the live reading.
 			// Either way, values up to 40 give 0 and values from 100 give 1, so 70 gives (70 - 40)
 			// / 60 = 0.5.
-			if (player.activeWeapon == PlayerAttributes.WeaponStates.Two)
+			if (player.activeWeapon == PlayerAttributes.WeaponStates.PUNT)
 				lassoComponent.intensity = (Mathf.Clamp((player.chargeValue - 40), 0, 60) / 60);
 			else
 				lassoComponent.intensity = (Mathf.Clamp((player.eSenseValue - 40), 0, 60) / 60f);

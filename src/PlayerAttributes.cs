@@ -7,18 +7,14 @@ using UnityEngine;
 [Serializable]
 public class PlayerAttributes : MonoBehaviour
 {
-	/// <summary>
-	/// The numbered weapons are those LassoController gives tethers to; the dock's elements and the
-	/// force names are other names of the same weapons.
-	/// </summary>
 	public enum WeaponStates
 	{
 		NONE = 0,
-		One = 1, PULL = 1, EARTH = 1,
-		Two = 2, FIRE = 2,
-		Three = 3, LIFT = 3, WIND = 3,
-		Four = 4, BURN = 4, WATER = 4,
-		Five = 5, PUSH = 5,
+		PULL = 1,
+		PUNT = 2,
+		LIFT = 3,
+		BURN = 4,
+		PUSH = 5,
 		SHIELD = 6,
 	}
 
@@ -26,7 +22,7 @@ public class PlayerAttributes : MonoBehaviour
 	{
 		NotInitialized = 0,
 		Idle = 1,
-		ALIVE = 2, Alive = 2, COMBAT = 2,
+		ALIVE = 2, COMBAT = 2,
 		Dead = 3,
 		Disconnected = 4,
 		UI = 5,

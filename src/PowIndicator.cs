@@ -22,7 +22,7 @@ public class PowIndicator : MonoBehaviour
 	
 	public virtual void  OnGUI()
 	{
-		if (attributes.state != PlayerAttributes.PlayerStates.Dead && attributes.activeWeapon == PlayerAttributes.WeaponStates.Two && attributes.selectedObject)
+		if (attributes.state != PlayerAttributes.PlayerStates.Dead && attributes.activeWeapon == PlayerAttributes.WeaponStates.PUNT && attributes.selectedObject)
 		{
 			var @object = attributes.selectedObject;
 			var distance = Vector3.Distance(@object.transform.position, Camera.main.transform.position);

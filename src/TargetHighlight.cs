@@ -88,7 +88,7 @@ public class TargetHighlight : MonoBehaviour
 				}
 				else
 				{
-					if (selectedObject && playerAttributes.activeWeapon == PlayerAttributes.WeaponStates.Two)
+					if (selectedObject && playerAttributes.activeWeapon == PlayerAttributes.WeaponStates.PUNT)
 					{
 						// While the button is held, the charge rises by 25 per second times the
 						// focus factor. At a reading of 100 it reaches the cap of 100 in 4
@@ -100,7 +100,7 @@ public class TargetHighlight : MonoBehaviour
 			}
 			else if (Input.GetButtonUp("Fire1"))
 			{
-				if (selectedObject && playerAttributes.activeWeapon == PlayerAttributes.WeaponStates.Two)
+				if (selectedObject && playerAttributes.activeWeapon == PlayerAttributes.WeaponStates.PUNT)
 				{
 					var direction = selectedObject.transform.position - playerAttributes.character.position;
 					// The kick is flat, so the height difference is ignored. A full charge of 100
@@ -111,7 +111,7 @@ public class TargetHighlight : MonoBehaviour
 					DeselectObject();
 				}
 			}
-			else if (selectedObject && playerAttributes.activeWeapon == PlayerAttributes.WeaponStates.Two)
+			else if (selectedObject && playerAttributes.activeWeapon == PlayerAttributes.WeaponStates.PUNT)
 			{
 				DeselectObject();
 			}

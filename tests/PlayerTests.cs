@@ -90,7 +90,7 @@ public class PlayerTests
 	{
 		var player = Play.Spawned();
 		var keys = new[] { KeyCode.Alpha1, KeyCode.Alpha2, KeyCode.Alpha3, KeyCode.Alpha4 };
-		var weapons = new[] { W.PULL, W.Two, W.LIFT, W.BURN };
+		var weapons = new[] { W.PULL, W.PUNT, W.LIFT, W.BURN };
 		for (int i = 0; i < 4; i++)
 		{
 			Host.Press(keys[i]);
@@ -259,7 +259,7 @@ public class PlayerTests
 		Host.Press(KeyCode.E);
 		Host.Step();
 		Assert.True(player.character && player.character != model);
-		Assert.Equal(PlayerAttributes.PlayerStates.Alive, player.state);
+		Assert.Equal(PlayerAttributes.PlayerStates.ALIVE, player.state);
 		Assert.Equal(100, player.health);
 	}
 
