@@ -175,7 +175,7 @@ public class AchievementGUI : MonoBehaviour
 	/// first.
 	/// </summary>
 	void  ScrollDownAchievement (GameObject backgroundObject, float disappearDelay){
-		((NotificationFade)(backgroundObject.GetComponent(typeof(NotificationFade)) as NotificationFade)).StartCoroutine(
+		(backgroundObject.GetComponent(typeof(NotificationFade)) as NotificationFade).StartCoroutine(
 		(backgroundObject.GetComponent(typeof(NotificationFade)) as NotificationFade).InvokeFade(disappearDelay, disappearSpeed));
 	}
 }

@@ -42,12 +42,12 @@ public class CartoonForceMeter : MonoBehaviour
 	{
 		// Smoothed over about 0.9 seconds so the bar glides instead of jumping.
 		lerpedESense = Mathf.SmoothDamp(lerpedESense, attributes.eSenseValue, ref eSenseVelocity, 0.9f);
-		switch ((int)attributes.eSenseType)
+		switch (attributes.eSenseType)
 		{
-			case 0:
+			case (int)PlayerAttributes.ESenseTypes.ATTENTION:
 				meter = meters[0];
 				break;
-			case 1:
+			case (int)PlayerAttributes.ESenseTypes.MEDITATION:
 				meter = meters[1];
 				break;
 		}

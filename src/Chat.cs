@@ -114,7 +114,7 @@ public class Chat : MonoBehaviour {
 				if((Event.current.keyCode == KeyCode.Return) || (Event.current.keyCode == KeyCode.KeypadEnter)) {
 					// RPC message across entire game world
 					if(enteredText.Trim().Length != 0) {
-						int messageType = (int) 0;
+						int messageType = (int) GameMessage.MessageType.chat;
 						// The numbers sent are cast to GameMessage.MessageType on receipt: 0 is
 						// shown white, 1 red and 2 green by ChatWindow.
 						networkView.RPC("Message", RPCMode.All, new object[] {localAttributes.playerName, enteredText, messageType});
@@ -141,7 +141,7 @@ public class Chat : MonoBehaviour {
 	/// The new NetworkPlayer data structure that was filled the networking layer...
 	/// </param>
 	public virtual void OnPlayerConnected(NetworkPlayer player) {
-		int messageType = (int) 2;
+		int messageType = (int) GameMessage.MessageType.env;
 		// Needs a NetworkView on this object; RPCMode.All also runs Message locally.
 		networkView.RPC("Message", RPCMode.All, new object[] {player.ipAddress, "connected", messageType});
 	}
@@ -153,7 +153,7 @@ public class Chat : MonoBehaviour {
 	/// Disconnected player...
 	/// </param>
 	public virtual void OnPlayerDisconnected(NetworkPlayer player) {
-		int messageType = (int) 2;
+		int messageType = (int) GameMessage.MessageType.env;
 		networkView.RPC("Message", RPCMode.All, new object[] {player.ipAddress, "disconnected", messageType});
 	}
 	
@@ -161,7 +161,7 @@ public class Chat : MonoBehaviour {
 	/// When our current player dies...
 	/// </summary>
 	public virtual void OnPlayerDied() {
-		int messageType = (int) 1;
+		int messageType = (int) GameMessage.MessageType.death;
 		networkView.RPC("Message", RPCMode.All, new object[] {localAttributes.playerName, "has died", messageType});
 	}
 		

@@ -60,7 +60,7 @@ public class NetworkController : MonoBehaviour {
     }
 
 	[RPC]
-	public virtual IEnumerator LoadLevel (System.String level, int levelPrefix) {
+	public virtual IEnumerator LoadLevel (string level, int levelPrefix) {
 	
 		PreLoadSetup(levelPrefix);
 	

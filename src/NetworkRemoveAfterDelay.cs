@@ -28,7 +28,7 @@ public class NetworkRemoveAfterDelay : MonoBehaviour {
 		
 	}
 	
-	public virtual IEnumerator FadeOut (System.Single delay) {
+	public virtual IEnumerator FadeOut (float delay) {
 	
 		yield return new WaitForSeconds(delay);
 	

@@ -43,7 +43,7 @@ public class NetworkServerForceController : MonoBehaviour
 	 foreach (PlayerAttributes attribute in attributes)
 		  {
 		// Each player's burn is its own, so it starts at zero for every player.
-		int BURN = 0;
+		int burn = 0;
 		if (attribute && attribute.character && attribute.state == PlayerAttributes.PlayerStates.ALIVE)
 		{
 			character = attribute.character;
@@ -63,7 +63,7 @@ public class NetworkServerForceController : MonoBehaviour
 						{
 							// Force grows linearly with eSense: a value of 60 gives a magnitude of
 							// 4 along the direction away from the player.
-							force = Vector3.Normalize(forceDirection) * ((float)eSense/15f);
+							force = Vector3.Normalize(forceDirection) * (eSense/15f);
 						}
 						else
 						{
@@ -74,7 +74,7 @@ public class NetworkServerForceController : MonoBehaviour
 					case PlayerAttributes.WeaponStates.PULL:
 						if(forceDirection.magnitude < pushPullCutoffDistance)
 						{
-							force = Vector3.Normalize(-forceDirection) * ((float)eSense/15f);
+							force = Vector3.Normalize(-forceDirection) * (eSense/15f);
 						}
 						else
 						{
@@ -89,20 +89,20 @@ public class NetworkServerForceController : MonoBehaviour
 						float floatRatio = forceDirection.y >= 5 ? (forceDirection.y * forceDirection.y * 3.0f/5.0f) : 15.0f;
 						// The sine term adds a small vertical wobble, about 1.4 cycles per second,
 						// so lifted objects bob.
-						force = Vector3.up*(objectMass * 1.25f * ((float)eSense + 62)/floatRatio +
+						force = Vector3.up*(objectMass * 1.25f * (eSense + 62)/floatRatio +
 						            Mathf.Sin(Time.time*9));
 						
 						break;
 					
 					case PlayerAttributes.WeaponStates.BURN:
-						BURN += eSense;
+						burn += eSense;
 						break;
 					
 					default:
 						break;
 				
 				}
-				if (BURN > 0) selectedObject.SendMessage("TriggerBurn", BURN, SendMessageOptions.DontRequireReceiver);
+				if (burn > 0) selectedObject.SendMessage("TriggerBurn", burn, SendMessageOptions.DontRequireReceiver);
 				// A non-burn weapon out of range, or BURN itself, adds a zero force here.
 				selectedObject.rigidbody.AddForce(force);
 			}

@@ -28,9 +28,9 @@ public class NotificationFade : MonoBehaviour
 			// Assumes one GUITexture under this object, as the notification builder adds.
 			var guiTexture = GetComponentInChildren (typeof (GUITexture)) as GUITexture;
 			float tempAlpha = Mathf.Lerp(guiTexture.color.a, 0, fadeSpeed * Time.deltaTime);
-			Color texture = guiTexture.color;
-			texture.a = tempAlpha;
-			guiTexture.color = texture;
+			Color textureColor = guiTexture.color;
+			textureColor.a = tempAlpha;
+			guiTexture.color = textureColor;
 		}	
 	}
 

@@ -18,9 +18,8 @@ public class Oscillate : MonoBehaviour {
 		// Full cycle every period seconds: amplitude 2 and period 3 move y between yInit-2 and
 		// yInit+2.
 		float y = amplitude * Mathf.Sin(phaseShift + 2 * Mathf.PI * (Time.time / period));
-		float y1 = yInit + y;
 		Vector3 position = transform.position;
-		position.y = y1;
+		position.y = yInit + y;
 		transform.position = position;
 	}
 }

@@ -20,9 +20,7 @@ public class PlayerAnimation : MonoBehaviour
 		// moving ones.
 		modelAnimation.AddClip(modelAnimation["push"].clip,"pushIdle");
 		modelAnimation.AddClip(modelAnimation["pull"].clip,"pullIdle");
-		AnimationClip liftClip = null;
-		liftClip = modelAnimation["lift"].clip;
-		modelAnimation.AddClip(liftClip,"floatIdle");
+		modelAnimation.AddClip(modelAnimation["lift"].clip,"floatIdle");
 		modelAnimation.AddClip(modelAnimation["shoot"].clip,"shootIdle");
 		
 		

@@ -28,15 +28,14 @@ public class PlayerSpawnController : MonoBehaviour
 		attributes = (PlayerAttributes) player.GetComponent(typeof(PlayerAttributes));
 		// Held at NotInitialized so Update ignores key presses until the 1.5 second delay ends.
 		attributes.state = PlayerAttributes.PlayerStates.NotInitialized;
-		int num = 0;
-		GameObject[] array = (GameObject[]) Object.FindObjectsOfType(typeof(GameObject));
-		int length = array.Length;
-		while (num < length)
+		int i = 0;
+		GameObject[] gameObjects = (GameObject[]) Object.FindObjectsOfType(typeof(GameObject));
+		while (i < gameObjects.Length)
 		{
 			// DontRequireReceiver lets objects without an OnPlayerInitialized handler be skipped
 			// without error.
-			array[num].SendMessage("OnPlayerInitialized", null, SendMessageOptions.DontRequireReceiver);
-			num++;
+			gameObjects[i].SendMessage("OnPlayerInitialized", null, SendMessageOptions.DontRequireReceiver);
+			i++;
 		}
 		yield return new WaitForSeconds(1.5f);
 		attributes.state = PlayerAttributes.PlayerStates.Idle;
@@ -47,7 +46,7 @@ public class PlayerSpawnController : MonoBehaviour
 	{
 		// The attributes check keeps key presses from doing anything before OnLevelWasLoaded has
 		// created the player.
-		if ((bool) attributes && (attributes.state == PlayerAttributes.PlayerStates.Idle || attributes.state == PlayerAttributes.PlayerStates.Disconnected) && Input.anyKeyDown)
+		if (attributes && (attributes.state == PlayerAttributes.PlayerStates.Idle || attributes.state == PlayerAttributes.PlayerStates.Disconnected) && Input.anyKeyDown)
 		{
 			playerController.Spawn();
 		}

@@ -63,7 +63,7 @@ public class PlayerStateController : MonoBehaviour
 		attributes.state = PlayerAttributes.PlayerStates.Idle;
 	}
 
-	[@RPC()]
+	[RPC]
 	public void PlayerDiedRPC (NetworkPlayer player)
 	{
 		BroadcastMessage ("PlayerDied", player, SendMessageOptions.DontRequireReceiver);

@@ -41,7 +41,7 @@ public class PowIndicator : MonoBehaviour
 			var t = (attributes.chargeValue / 100f);
 			// The fill grows with the charge: at 50 it is half the full size, centred on the
 			// object.
-			var sizeVector = new Vector2(t * (fillRectFull.width + 0), t * (fillRectFull.height + 0));
+			var sizeVector = new Vector2(t * fillRectFull.width, t * fillRectFull.height);
 			var fillRect = new Rect(worldPosition.x - sizeVector.x / 2, Screen.height - worldPosition.y - sizeVector.y / 2, sizeVector.x, sizeVector.y);
 			GUI.color = fillColor;
 			GUI.DrawTexture(fillRect, fillTexture);

@@ -70,7 +70,7 @@ public class TutorialBurnTrigger : MonoBehaviour {
 	/// Duration 0 skips the loop. The last alpha set is just short of endValue, because the loop
 	/// exits once elapsed time passes duration.
 	/// </summary>
-	public virtual IEnumerator Fade (System.Single duration, System.Single startValue, System.Single endValue) {
+	public virtual IEnumerator Fade (float duration, float startValue, float endValue) {
 	
 		float elapsedTime = 0;
 		

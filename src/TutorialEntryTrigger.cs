@@ -87,7 +87,7 @@ public class TutorialEntryTrigger : MonoBehaviour {
 	
 	}
 
-	public virtual IEnumerator Fade (System.Single duration, System.Single startValue, System.Single endValue) {
+	public virtual IEnumerator Fade (float duration, float startValue, float endValue) {
 	
 		float elapsedTime = 0;
 		
