@@ -175,7 +175,7 @@ public class AchievementGUI : MonoBehaviour
 	/// first.
 	/// </summary>
 	void  ScrollDownAchievement (GameObject backgroundObject, float disappearDelay){
-		(backgroundObject.GetComponent(typeof(NotificationFade)) as NotificationFade).StartCoroutine(
-		(backgroundObject.GetComponent(typeof(NotificationFade)) as NotificationFade).InvokeFade(disappearDelay, disappearSpeed));
+		var fade = backgroundObject.GetComponent(typeof(NotificationFade)) as NotificationFade;
+		fade.StartCoroutine(fade.InvokeFade(disappearDelay, disappearSpeed));
 	}
 }

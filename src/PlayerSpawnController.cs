@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 /// <summary>
 /// Spawns the local player over the network when a level loads, then respawns it on any key press
@@ -28,15 +27,9 @@ public class PlayerSpawnController : MonoBehaviour
 		attributes = (PlayerAttributes) player.GetComponent(typeof(PlayerAttributes));
 		// Held at NotInitialized so Update ignores key presses until the 1.5 second delay ends.
 		attributes.state = PlayerAttributes.PlayerStates.NotInitialized;
-		int i = 0;
-		GameObject[] gameObjects = (GameObject[]) Object.FindObjectsOfType(typeof(GameObject));
-		while (i < gameObjects.Length)
-		{
-			// DontRequireReceiver lets objects without an OnPlayerInitialized handler be skipped
-			// without error.
-			gameObjects[i].SendMessage("OnPlayerInitialized", null, SendMessageOptions.DontRequireReceiver);
-			i++;
-		}
+		// DontRequireReceiver lets objects without an OnPlayerInitialized handler be skipped
+		// without error.
+		GameHelper.SendMessageToAll("OnPlayerInitialized", null, SendMessageOptions.DontRequireReceiver);
 		yield return new WaitForSeconds(1.5f);
 		attributes.state = PlayerAttributes.PlayerStates.Idle;
 		yield break;
